@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class VolumeOff : MonoBehaviour
+{
+    void OnEnable()
+    {
+    }
+
+    void Update()
+    {
+        
+    }
+}
