@@ -3,7 +3,7 @@ using System.Collections;
 
 public class AssetsUnlocker : MonoBehaviour
 {
-	public AssetsLevel[] m_AssetsLevel = new AssetsLevel[0];
+	public AssetsEnvironement[] m_AssetsLevel = new AssetsEnvironement[0];
 	public Material m_skyboxMat;
 
 	public static AssetsUnlocker instance;

@@ -4,6 +4,7 @@ public class VolumeOff : MonoBehaviour
 {
     void OnEnable()
     {
+        AudioListener.volume = 0f;
     }
 
     void Update()

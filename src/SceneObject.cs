@@ -1,0 +1,6 @@
+/// <summary>
+/// Scenery laid beside a platform.
+/// </summary>
+public class SceneObject : InfiniteObject
+{
+}
