@@ -163,7 +163,7 @@ public class Scene
     }
 
     /// <summary>
-    /// A theme's pieces: a plain, a turn and a coin platform, an obstacle of each type (the Big
+    /// A theme's pieces: a plain, a turn and a coin platform, an obstacle of each type (the Duck
     /// one with its collider on an ObstacleTrigger child) and a tree.
     /// </summary>
     static AssetsEnvironement Theme(int index, Color fog)
@@ -180,12 +180,12 @@ public class Scene
         ObstacleObject jump = Obstacle("Jump Obstacle " + index, E_ObstacleType.Jump);
         Box(jump.gameObject, new Vector3(0f, 0.25f, 0f), new Vector3(1.5f, 0.5f, 0.5f), "Obstacle");
         ObstacleObject duck = Obstacle("Duck Obstacle " + index, E_ObstacleType.Duck);
-        Box(duck.gameObject, new Vector3(0f, 1.5f, 0f), new Vector3(1.5f, 1f, 0.5f), "Obstacle");
-        ObstacleObject big = Obstacle("Big Obstacle " + index, E_ObstacleType.Big);
         GameObject trigger = new GameObject("Trigger");
-        trigger.transform.parent = big.transform;
-        Box(trigger, new Vector3(0f, 1.5f, 0f), new Vector3(1.5f, 3f, 1f), "Obstacle");
+        trigger.transform.parent = duck.transform;
+        Box(trigger, new Vector3(0f, 1.5f, 0f), new Vector3(1.5f, 1f, 0.5f), "Obstacle");
         trigger.AddComponent<ObstacleTrigger>();
+        ObstacleObject big = Obstacle("Big Obstacle " + index, E_ObstacleType.Big);
+        Box(big.gameObject, new Vector3(0f, 1.5f, 0f), new Vector3(1.5f, 3f, 1f), "Obstacle");
 
         return new AssetsEnvironement
         {

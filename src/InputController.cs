@@ -119,8 +119,9 @@ public class InputController : MonoBehaviour {
 			if (theTouch.phase == TouchPhase.Began) {
 				touchStartPosition = theTouch.position;
 			}
-			// If the finger is moving or being lifted from the screen while input is accepted.
-			else if ((theTouch.phase == TouchPhase.Moved || theTouch.phase == TouchPhase.Ended) && acceptInput) {
+			// If the finger is moving or being lifted from the screen while input is accepted. A
+			// finger lifted within 10 pixels of its press is a tap, handled below.
+			else if ((theTouch.phase == TouchPhase.Moved || theTouch.phase == TouchPhase.Ended && (theTouch.position - touchStartPosition).sqrMagnitude >= 100.0f) && acceptInput) {
 				Vector2 touchFinishPosition = theTouch.position;
 				Vector2 delta = touchFinishPosition - touchStartPosition;
 				delta = convertToCentimeters(delta);

@@ -14,6 +14,7 @@ namespace Assets.Plugins.SmartLevelsMap.Scripts
 
         public void OnMouseButtonDown()
         {
+            Debug.Log("The avatar goes to " + gameObject.name);
             LevelsMap.s_avatarLevel = this;
         }
     }
