@@ -118,8 +118,9 @@ public class PlayerController : MonoBehaviour
 
         if (m_inAir)
         {
-            m_height += m_verticalSpeed * Time.deltaTime;
+            // The mean speed over the frame keeps the peak at jumpHeight.
             m_verticalSpeed -= gravity * Time.deltaTime;
+            m_height += (m_verticalSpeed + gravity * Time.deltaTime / 2f) * Time.deltaTime;
             if (m_height <= 0f)
             {
                 m_height = 0f;
