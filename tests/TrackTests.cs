@@ -51,7 +51,9 @@ public class TrackTests
 
         Play.Wait(10f);
 
-        Assert.True(scene.track.obstacleParent.transform.Cast<Transform>().Any(t => t.position.z < 3f));
+        // Pieces left behind are gone, and the far end is laid anew.
+        Assert.Contains(scene.track.obstacleParent.transform.Cast<Transform>(), t => t.position.z < 3f);
+        Assert.InRange(scene.track.platformParent.transform.Cast<Transform>().Count(), 7, 8);
         Assert.Equal(far, scene.track.platformParent.transform.Cast<Transform>().Max(t => t.position.z), 0);
     }
 }
