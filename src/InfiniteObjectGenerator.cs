@@ -56,8 +56,10 @@ public class InfiniteObjectGenerator : MonoBehaviour
         m_farEnd += step.z;
 
         foreach (InfiniteObject piece in m_laid.FindAll(p => p.transform.position.z < -behind))
+        {
             Destroy(piece.gameObject);
-        m_laid.RemoveAll(p => p.transform.position.z < -behind);
+            m_laid.Remove(piece);
+        }
 
         while (m_farEnd < horizon)
             LayPlatform(false);
