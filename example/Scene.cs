@@ -49,7 +49,6 @@ public class Scene
         AndroidBackButton backButton = game.AddComponent<AndroidBackButton>();
         InputController input = game.AddComponent<InputController>();
         input.swipeToMoveHorizontally = true;
-        input.swipeDistance = new Vector2(2f, 2f);
         input.enabled = false;
 
         GameObject playerObject = Make("Player");

@@ -29,7 +29,7 @@ public class InputController : MonoBehaviour {
 	// this value is the threshold for swiping in that direction to move horizontally.
 	// That is, if the player swipes the screen horizontally by a value of at least swipeDistance.x, the character
 	// will move to the slot in their direction.
-	public Vector2 swipeDistance = new Vector2(40.0f, 40.0f); // This is in centimeters.
+	public Vector2 swipeDistance = new Vector2(2.0f, 2.0f); // This is in centimeters.
 
 	public float accelerometerSensitivity = 0.1f;
 	public float swipeSensitivty = 2;

@@ -133,13 +133,13 @@ public class MapInteraction : MonoBehaviour
             // Stops early and clamps once a map edge would enter the screen.
             if (levelPosY < avatarPosY && m_mapCollider.bounds.min.y > m_bottomBound)
             {
-                pos.y += m_bottomBound - m_mapCollider.bounds.min.y + 0.001f;
+                pos.y = val + m_bottomBound - m_mapCollider.bounds.min.y + 0.001f;
                 m_mapSystemTr.position = pos;
                 break;
             }
             else if (levelPosY > avatarPosY && m_mapCollider.bounds.max.y < m_topBound)
             {
-                pos.y += m_topBound - m_mapCollider.bounds.max.y - 0.001f;
+                pos.y = val + m_topBound - m_mapCollider.bounds.max.y - 0.001f;
                 m_mapSystemTr.position = pos;
                 break;
             }
@@ -150,7 +150,7 @@ public class MapInteraction : MonoBehaviour
     }
     private void CheckTextureMap(RaycastHit hit, Vector3 position)
     {
-        if (Mathf.Approximately(m_Y, Mathf.Infinity))
+        if (float.IsPositiveInfinity(m_Y))
         {
             m_Y = m_renderCam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y,
                                                         m_mapCollider.transform.position.z)).y;

@@ -75,9 +75,10 @@ public class AutopilotTests
         Play.Wait(0.1f);
     }
 
-    void Place(E_ObstacleType type, SlotPosition lane, float z = 2f)
+    void Place(E_ObstacleType type, SlotPosition lane, float z = 2f, E_ObstacleType? shape = null)
     {
-        ObstacleObject obstacle = Object.Instantiate(m_theme.m_obstacleObject[(int)type]);
+        ObstacleObject obstacle = Object.Instantiate(m_theme.m_obstacleObject[(int)(shape ?? type)]);
+        obstacle.obstacleType = type;
         obstacle.transform.position = new Vector3((int)lane * Scene.SlotDistance, 0f, z);
         Play.Wait(Play.Frame);
     }
@@ -128,12 +129,15 @@ public class AutopilotTests
         Assert.Empty(log);
     }
 
-    [Fact]
-    public void SideLanePlayerWithAnObstacleCloseInTheMiddleTakesThePossibleLane()
+    [Theory]
+    [InlineData(E_ObstacleType.Big)]
+    // The Duck obstacle's collider sits on an ObstacleTrigger child.
+    [InlineData(E_ObstacleType.Duck)]
+    public void SideLanePlayerWithAnObstacleCloseInTheMiddleTakesThePossibleLane(E_ObstacleType shape)
     {
         m_scene.player.changeSlots(SlotPosition.Left);
         Place(E_ObstacleType.Jump, SlotPosition.Center);
-        Place(E_ObstacleType.Big, SlotPosition.Left, 2.9f);
+        Place(E_ObstacleType.Big, SlotPosition.Left, 2.9f, shape);
         // The jump follows the lane change 0.1 s later.
         Play.Wait(0.2f);
         Assert.Equal(SlotPosition.Center, m_scene.player.getCurrentSlotPosition());
