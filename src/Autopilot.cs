@@ -125,9 +125,9 @@ public class Autopilot : MonoBehaviour
                     {
                         // On the ground a lane is possible unless it holds a Big obstacle, which
                         // can be neither jumped nor slid under; only empty lanes are best.
-                        if (d.m_closeObstacleInTrigger.Count == 0 || d.m_closeObstacleInTrigger.Where(c => GetObstacleComponentTransform(c.transform) != null).ToList().TrueForAll(delegate(GameObject v)
+                        if (d.m_closeObstacleInTrigger.Count == 0 || d.m_closeObstacleInTrigger.Select(c => GetObstacleComponentTransform(c.transform)).Where(t => t != null).ToList().TrueForAll(delegate(Transform v)
                         {
-                            return (GetObstacleComponentTransform(v.transform).GetComponent<ObstacleObject>().obstacleType != E_ObstacleType.Big);
+                            return (v.GetComponent<ObstacleObject>().obstacleType != E_ObstacleType.Big);
                         }))
                         {
                             possibleSolution.Add(d);
