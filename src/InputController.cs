@@ -178,7 +178,7 @@ public class InputController : MonoBehaviour {
 
                         if (playerController.abovePlatform(true))
                         {		// Above Platform allows character to move freely in platform
-                            playerController.turn(delta.x > 0.0f ? true : false, true);
+                            playerController.turn(delta.x > 0.0f, true);
                         }
                         else if (freeHorizontalMovement)
                         {
@@ -189,9 +189,8 @@ public class InputController : MonoBehaviour {
                             // Animate main camera for swipes
                             if (!GameManager.instance.isGamePaused())
                             {
-                                bool right = delta.x > 0.0f ? true : false;
+                                bool right = delta.x > 0.0f;
 
-                                SlotPosition currentSlot = playerController.getCurrentSlotPosition();
                                 // Slots are the integers -1 to 1. At an edge the sum is clamped
                                 // back to the current slot, for example 1 + 1 gives 1, so no shake
                                 // is sent, although changeSlots is still called.
@@ -211,7 +210,7 @@ public class InputController : MonoBehaviour {
                                     }
                                     Camera.main.SendMessage("OnSlotChanged", shakeRight, SendMessageOptions.RequireReceiver);
                                 }
-                                playerController.changeSlots(delta.x > 0.0f ? true : false);
+                                playerController.changeSlots(delta.x > 0.0f);
                                 // This blocks further slot changes until the touch ends or no
                                 // finger is down.
                                 canChangeSlot = false;
@@ -219,7 +218,7 @@ public class InputController : MonoBehaviour {
                             else
                             { // Otherwise queue the input to be executed after the pause has ended.
                               // Queue the shake direction too, since the swipe will happen later than the input.
-                                bool right = delta.x > 0.0f ? true : false;
+                                bool right = delta.x > 0.0f;
                                 bool shakeRight = !right;
                                 Vector2 touchPos = theTouch.position;
                                 if (touchPos.y < Screen.height / 2)
@@ -237,7 +236,7 @@ public class InputController : MonoBehaviour {
                     }
                     else
                     { // Otherwise turn the character.
-                        playerController.turn(delta.x > 0.0f ? true : false, true);
+                        playerController.turn(delta.x > 0.0f, true);
                     }
                     acceptInput = false;
                 }
@@ -316,7 +315,6 @@ public class InputController : MonoBehaviour {
 		while (t < queuedTime) {
 			t += Time.deltaTime;
 			if (!GameManager.instance.isGamePaused()) {
-				SlotPosition currentSlot = playerController.getCurrentSlotPosition();
 				SlotPosition targetSlot = (SlotPosition)Mathf.Clamp((int)playerController.getCurrentSlotPosition()
 				                                                    + (right ? 1 : -1), -1, 1);
 				
