@@ -25,7 +25,7 @@ public class MapInteraction : MonoBehaviour
         m_bottomBound = m_renderCam.ViewportToWorldPoint(new Vector3(0.5f, 0f, m_mapCollider.transform.position.z)).y;
         
         //scale of map
-        float aspect = (float)Screen.width/System.Convert.ToSingle(Screen.height);
+        float aspect = (float)Screen.width/Screen.height;
         // Map scale follows the screen aspect, e.g. 1080x1920 gives 0.5625 * 1.5 = 0.84375.
         float scale = aspect * 1.5f;
         m_mapSystemTr.localScale = new Vector3(scale, scale, 1f);
@@ -85,20 +85,19 @@ public class MapInteraction : MonoBehaviour
             // The step fades from the last drag delta to 0 as m_deltaTime goes from 0 to 1. With
             // m_slipSmooth 2 the glide lasts about 0.5 s, and delta 0.2 at time 0.25 gives 0.15.
             float delta = Mathf.Lerp(m_delta, 0, m_deltaTime);
-            float deltaVal = delta;
             Vector3 position = m_mapSystemTr.position;
 
             // Moves only while the map edge stays past the screen edge; otherwise it snaps that
             // edge flush.
-            if ((deltaVal > 0f && m_mapCollider.bounds.min.y + deltaVal < m_bottomBound) ||
-                (deltaVal < 0f && m_mapCollider.bounds.max.y + deltaVal > m_topBound))
+            if ((delta > 0f && m_mapCollider.bounds.min.y + delta < m_bottomBound) ||
+                (delta < 0f && m_mapCollider.bounds.max.y + delta > m_topBound))
                 m_mapSystemTr.position += delta * Vector3.up;
-            else if (deltaVal > 0f)
+            else if (delta > 0f)
             {
                 position.y += m_bottomBound - m_mapCollider.bounds.min.y + 0.001f;
                 m_mapSystemTr.position = position;
             }
-            else if (deltaVal < 0f)
+            else if (delta < 0f)
             {
                 position.y += m_topBound - m_mapCollider.bounds.max.y - 0.001f;
                 m_mapSystemTr.position = position;
@@ -121,23 +120,23 @@ public class MapInteraction : MonoBehaviour
 
         yield return new WaitForSeconds(0.5f);
         float t = 0f;
-        float levelPosY = m_mapSystemTr.position.y;
-        float avatarPosY = m_mapSystemTr.position.y - m_avatar.position.y;
+        float mapStartY = m_mapSystemTr.position.y;
+        float mapTargetY = m_mapSystemTr.position.y - m_avatar.position.y;
         while (t <= 1f)
         {
             // Takes about a third of a second.
             t += Time.deltaTime * 3f;
             Vector3 pos = m_mapSystemTr.position;
-            float val = Mathf.Lerp(levelPosY, avatarPosY, t);
+            float val = Mathf.Lerp(mapStartY, mapTargetY, t);
             m_mapSystemTr.position = new Vector3(pos.x, val, pos.z);
             // Stops early and clamps once a map edge would enter the screen.
-            if (levelPosY < avatarPosY && m_mapCollider.bounds.min.y > m_bottomBound)
+            if (mapStartY < mapTargetY && m_mapCollider.bounds.min.y > m_bottomBound)
             {
                 pos.y = val + m_bottomBound - m_mapCollider.bounds.min.y + 0.001f;
                 m_mapSystemTr.position = pos;
                 break;
             }
-            else if (levelPosY > avatarPosY && m_mapCollider.bounds.max.y < m_topBound)
+            else if (mapStartY > mapTargetY && m_mapCollider.bounds.max.y < m_topBound)
             {
                 pos.y = val + m_topBound - m_mapCollider.bounds.max.y - 0.001f;
                 m_mapSystemTr.position = pos;
