@@ -142,10 +142,10 @@ public class Autopilot : MonoBehaviour
         List<Transform> middleObstacles = new List<Transform>();
         m_detectorMiddle.m_closeObstacleInTrigger.ForEach(delegate(GameObject v)
         {
-            Transform proccessTr = GetObstacleComponentTransform(v.transform);
-            if (proccessTr != null)
+            Transform obstacleTr = GetObstacleComponentTransform(v.transform);
+            if (obstacleTr != null)
             {
-                middleObstacles.Add(proccessTr);
+                middleObstacles.Add(obstacleTr);
             }
         });
 
@@ -305,10 +305,10 @@ public class Autopilot : MonoBehaviour
         List<Transform> obstacles = new List<Transform>();
         d.m_closeObstacleInTrigger.ForEach(delegate(GameObject v)
         {
-            Transform proccessTr = GetObstacleComponentTransform(v.transform);
-            if (proccessTr != null)
+            Transform obstacleTr = GetObstacleComponentTransform(v.transform);
+            if (obstacleTr != null)
             {
-                obstacles.Add(proccessTr);
+                obstacles.Add(obstacleTr);
             }
         });
 

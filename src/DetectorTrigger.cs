@@ -77,7 +77,7 @@ public class DetectorTrigger : MonoBehaviour
         }
         else if (other.gameObject.layer == LayerMask.NameToLayer("Default"))
         {
-            if (other.transform.gameObject.GetComponent<CoinObject>() != null)
+            if (other.GetComponent<CoinObject>() != null)
             {
                 if (!m_obstacleInTrigger.Contains(other.gameObject))
                 {
